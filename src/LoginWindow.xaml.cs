@@ -74,6 +74,11 @@ namespace MIVAREL
 
             m_isLoginSucc = true;        // 로그인 성공
 
+            // 최근 아이디 목록 맨 앞으로 (중복 없이)
+            var lstRecent = (List<string>)cmbUserID.ItemsSource;
+            lstRecent.Remove(cmbUserID.Text);
+            lstRecent.Insert(0, cmbUserID.Text);
+
             WebHardConnectWindow win = new WebHardConnectWindow();
             win.Show();
             this.Close();

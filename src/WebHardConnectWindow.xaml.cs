@@ -40,7 +40,7 @@ namespace MIVAREL
     public partial class WebHardConnectWindow : Window
     {
 
-        static string m_sFtpCheck = "http://203.0.113.10/ws/du.php";
+        static string m_sFtpCheck = "http://" + Properties.Settings.Default.ServerIP + "/ws/du.php";
         string m_sLocalFilePath = AppDomain.CurrentDomain.BaseDirectory + @"\광고이미지";
 
         private readonly IConfigManager m_cfgForm;
@@ -1991,6 +1991,10 @@ namespace MIVAREL
                 {
                     OpenFolder(selectedItem.FullPath);
                 }
+            }
+            else
+            {
+                ExecuteFile(selectedItem.FullPath);
             }
         }
 

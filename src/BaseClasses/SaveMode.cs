@@ -1,0 +1,8 @@
+namespace MIVAREL.BaseClasses
+{
+    public enum SaveMode
+    {
+        ADDNEW,
+        EDIT
+    }
+}
