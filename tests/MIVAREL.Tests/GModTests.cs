@@ -37,8 +37,9 @@ namespace MIVAREL.Tests
             Assert.Equal("2.3 MB", GMod.FormatSize(2411725));
             Assert.Equal("1.2 GB", GMod.FormatSize(1288490189));
 
-            // Bytes to KB to compare with the 웹하드용량 setting, KB to MB to show it.
-            Assert.Equal(51200, GMod.GetFileSizeTrans(GMod.GetFileSizeTrans(52428800)));
+            // Bytes to KB to compare with the 웹하드용량 setting (KB), KB to MB to show it.
+            Assert.Equal(2, GMod.GetFileSizeTrans(2048));
+            Assert.Equal(51200, GMod.GetFileSizeTrans(52428800));
             Assert.Equal(2048.5, GMod.ConvertToDouble("2048.5\n"));
             Assert.Equal(0, GMod.ConvertToDouble("<html>error</html>"));
         }
