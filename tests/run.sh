@@ -6,7 +6,7 @@ export DEBIAN_FRONTEND=noninteractive
 
 need=()
 command -v mono >/dev/null || need+=(mono-devel)
-command -v mariadbd >/dev/null || need+=(mariadb-server)
+[[ -x /usr/sbin/mariadbd ]] || need+=(mariadb-server)
 /usr/bin/python3 -c 'import pyftpdlib' 2>/dev/null || need+=(python3-pyftpdlib)
 if ((${#need[@]})); then
     apt-get update -qq
