@@ -3,6 +3,8 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 export DEBIAN_FRONTEND=noninteractive
+# Korean file names: Mono and the FTP server both need a UTF-8 locale
+export LANG=C.UTF-8
 
 need=()
 command -v mono >/dev/null || need+=(mono-devel)
