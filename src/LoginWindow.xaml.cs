@@ -180,6 +180,7 @@ namespace MIVAREL
                 {
                     MessageBox.Show("웹하드접속기가 [최신버전]이 아닙니다.\n[최신버전]으로 업데이트를 하겠습니다.", "업데이트");
                     btnUpdate.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
+                    return;
                 }
             }
 
@@ -295,6 +296,10 @@ namespace MIVAREL
             {
                 this.Cursor = System.Windows.Input.Cursors.Arrow;
                 return;
+            }
+            finally
+            {
+                client.Dispose();
             }
             this.Cursor = System.Windows.Input.Cursors.Arrow;
 

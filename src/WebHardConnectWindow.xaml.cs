@@ -196,11 +196,21 @@ namespace MIVAREL
 
         /// <summary>
         /// Closes the ledger and previous-data windows first so they do not outlive this window,
-        /// then saves the grid layout and splitter height.
+        /// stops the advert and notice timers, then saves the grid layout and splitter height.
         /// </summary>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             CloseAllWindows();
+
+            if (m_tmr != null)
+            {
+                m_tmr.Stop();
+            }
+
+            if (m_tmr_notice != null)
+            {
+                m_tmr_notice.Stop();
+            }
 
             GMod.WindowClosingCommon(this, m_cfgForm);
             dataGrid_main.MjSaveLayout();
@@ -589,7 +599,7 @@ namespace MIVAREL
             {
                 BitmapImage oBitmap = new BitmapImage();
                 oBitmap.BeginInit();
-                oBitmap.UriSource = new Uri(adverList[m_ImageType], UriKind.Relative);
+                oBitmap.UriSource = new Uri(adverList[m_ImageType], UriKind.Absolute);
                 // OnLoad reads the whole file into memory at EndInit, so the cached file is not
                 // kept open while it is shown.
                 oBitmap.CacheOption = BitmapCacheOption.OnLoad;
