@@ -57,12 +57,12 @@ namespace MIVAREL
         DispatcherTimer m_tmr;
         private bool m_bFindingFile = false;
         List<string> adverList = new List<string>();
-        private int m_ImageType = 0;
+        private int m_nImageIndex = 0;
 
         DispatcherTimer m_tmr_notice;
-        private bool m_bFindingFile_Notice = false;
-        List<string> adverList_Notice = new List<string>();
-        private int m_NoticeType = 0;
+        private bool m_bFindingNotice = false;
+        List<string> noticeList = new List<string>();
+        private int m_nNoticeIndex = 0;
         private DataTable m_dtTable_Notice;
 
         public WebHardConnectWindow()
@@ -72,8 +72,8 @@ namespace MIVAREL
             m_dbObject = new MivarelWebhardTable(GVar.Db);
             m_cfgForm = GMod.GetUserConfig(GetType().Name, 1);
             m_cfgGrid = GMod.GetUserGridConfig(m_cfgForm.GetID());
-            m_ImageType = 0;
-            m_NoticeType = 0;
+            m_nImageIndex = 0;
+            m_nNoticeIndex = 0;
 
             dataGrid_main.AllowDrop = true;
             dataGrid_main.Drop += new DragEventHandler(dataGrid_main_Drop);
@@ -503,18 +503,17 @@ namespace MIVAREL
         private bool ImageDownYn(DataRow _nRow)
         {
             bool bYn = false;
-            string sFullPath = string.Empty;
-            string sFolder = string.Empty;
+            string sPic = string.Empty;
 
             string code = _nRow["code"].ToString();
 
             if (_nRow["pic"].ToString() != "")
             {
-                sFullPath = _nRow["pic"].ToString();
+                sPic = _nRow["pic"].ToString();
                 // Cached adverts live under the program folder as 광고이미지\{code}\{pic}. A row is
                 // downloaded only when that file is absent, so later openings reuse the local
                 // copy.
-                if (!File.Exists(m_sLocalFilePath + @"\" + code + @"\" + sFullPath))
+                if (!File.Exists(m_sLocalFilePath + @"\" + code + @"\" + sPic))
                 {
                     bYn = true;
                 }
@@ -529,8 +528,6 @@ namespace MIVAREL
         /// <param name="_nRow"></param>
         private void ImageDownload(DataRow _nRow)
         {
-            string sFolder = _nRow["code"].ToString();
-
             ModFile.Download_Mivarel_Pic(_nRow);
         }
 
@@ -558,12 +555,12 @@ namespace MIVAREL
 
             foreach (DataRow dr in m_dtTable_Pic.Rows)
             {
-                string ext = dr["pic"].ToString();
+                string sPic = dr["pic"].ToString();
 
                 // The extension test is a lowercase substring match, so the extension text may
                 // appear anywhere in the name.
-                if (ext.ToLower().Contains(".jpg") || ext.ToLower().Contains(".bmp") ||
-                    ext.ToLower().Contains(".gif") || ext.ToLower().Contains(".png"))
+                if (sPic.ToLower().Contains(".jpg") || sPic.ToLower().Contains(".bmp") ||
+                    sPic.ToLower().Contains(".gif") || sPic.ToLower().Contains(".png"))
                 {
                     // The same cached path is added only once, so a duplicate row does not show
                     // its image twice per cycle.
@@ -587,7 +584,7 @@ namespace MIVAREL
         /// </summary>
         private void SetAdver()
         {
-            // m_ImageType is the index of the image to show next. With three paths it goes 0, 1,
+            // m_nImageIndex is the index of the image to show next. With three paths it goes 0, 1,
             // 2, then back to 0, and the list is rebuilt from m_dtTable_Pic at that point. A
             // missing file leaves the previous image on screen, but the index still advances.
             if (m_bFindingFile == true)
@@ -595,11 +592,11 @@ namespace MIVAREL
                 return;
             }
 
-            if (File.Exists(adverList[m_ImageType]))
+            if (File.Exists(adverList[m_nImageIndex]))
             {
                 BitmapImage oBitmap = new BitmapImage();
                 oBitmap.BeginInit();
-                oBitmap.UriSource = new Uri(adverList[m_ImageType], UriKind.Absolute);
+                oBitmap.UriSource = new Uri(adverList[m_nImageIndex], UriKind.Absolute);
                 // OnLoad reads the whole file into memory at EndInit, so the cached file is not
                 // kept open while it is shown.
                 oBitmap.CacheOption = BitmapCacheOption.OnLoad;
@@ -608,14 +605,14 @@ namespace MIVAREL
                 img_Advert.Source = oBitmap;
             }
 
-            if (adverList.Count - 1 == m_ImageType)
+            if (adverList.Count - 1 == m_nImageIndex)
             {
-                m_ImageType = 0;
+                m_nImageIndex = 0;
                 GetImgFileList();
             }
             else
             {
-                m_ImageType = m_ImageType + 1;
+                m_nImageIndex = m_nImageIndex + 1;
             }
         }
 
@@ -644,9 +641,9 @@ namespace MIVAREL
 
             GetNoticeList();
 
-            if (adverList_Notice.Count > 0)
+            if (noticeList.Count > 0)
             {
-                SetAdver_Notice();
+                SetNotice();
             }
 
             SetTimer_Notice();
@@ -654,26 +651,26 @@ namespace MIVAREL
 
         private void GetNoticeList()
         {
-            m_bFindingFile_Notice = true;
+            m_bFindingNotice = true;
 
             if (m_tmr_notice != null)
             {
                 m_tmr_notice.Stop();
             }
 
-            adverList_Notice.Clear();
+            noticeList.Clear();
 
             foreach (DataRow dr in m_dtTable_Notice.Rows)
             {
-                string ext = dr["title"].ToString();
+                string sTitle = dr["title"].ToString();
 
-                if (!adverList_Notice.Contains(ext))
+                if (!noticeList.Contains(sTitle))
                 {
-                    adverList_Notice.Add(ext);
+                    noticeList.Add(sTitle);
                 }
             }
 
-            m_bFindingFile_Notice = false;
+            m_bFindingNotice = false;
 
             if (m_tmr_notice != null)
             {
@@ -681,27 +678,27 @@ namespace MIVAREL
             }
         }
 
-        private void SetAdver_Notice()
+        private void SetNotice()
         {
-            if (m_bFindingFile_Notice == true)
+            if (m_bFindingNotice == true)
             {
                 return;
             }
 
             // An empty title leaves the previous text on screen while the index still advances.
-            if (adverList_Notice[m_NoticeType] != "")
+            if (noticeList[m_nNoticeIndex] != "")
             {
-                noticeTextBlock.Text = adverList_Notice[m_NoticeType];
+                noticeTextBlock.Text = noticeList[m_nNoticeIndex];
             }
 
-            if (adverList_Notice.Count - 1 == m_NoticeType)
+            if (noticeList.Count - 1 == m_nNoticeIndex)
             {
-                m_NoticeType = 0;
+                m_nNoticeIndex = 0;
                 GetNoticeList();
             }
             else
             {
-                m_NoticeType = m_NoticeType + 1;
+                m_nNoticeIndex = m_nNoticeIndex + 1;
             }
         }
 
@@ -715,19 +712,19 @@ namespace MIVAREL
 
         private void tmr_Tick_Notice(object sender, System.EventArgs e)
         {
-            if (m_bFindingFile_Notice == true)
+            if (m_bFindingNotice == true)
             {
                 return;
             }
 
-            if (adverList_Notice.Count == 0)//재검색
+            if (noticeList.Count == 0)//재검색
             {
                 noticeTextBlock.Text = "";
                 GetNoticeList();
                 return;
             }
 
-            SetAdver_Notice();
+            SetNotice();
         }
 
         /// <summary>
