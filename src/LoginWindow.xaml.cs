@@ -270,8 +270,8 @@ namespace MIVAREL
         {
             if (Keyboard.Modifiers == ModifierKeys.Control)
             {
-                string sTemp = InputBox.ShowPassword(this, "암호입력");
-                if (sTemp == "HIDDEN_LOGIN_PASSWORD")
+                string sPassword = InputBox.ShowPassword(this, "암호입력");
+                if (sPassword == "HIDDEN_LOGIN_PASSWORD")
                 {
                     btnLogin_Hide.Visibility = Visibility.Visible;
                 }
@@ -304,12 +304,12 @@ namespace MIVAREL
             this.Cursor = System.Windows.Input.Cursors.Arrow;
 
             var index = sAppVer.IndexOf(';');
-            string strStartScheme = string.Empty;
+            string sVersion = string.Empty;
             if (index > 0)
             {
-                strStartScheme = sAppVer.Substring(0, index);
+                sVersion = sAppVer.Substring(0, index);
             }
-            sLastAppVer = strStartScheme;
+            sLastAppVer = sVersion;
         }
         //---------------------------------------------------------------------
         private void btnUpdate_Click(object sender, RoutedEventArgs e)

@@ -848,9 +848,9 @@ namespace MIVAREL
             dataview_main.FormatConditions.Clear();
 
             dataGrid_main.Columns.BeginUpdate();
-            for (int nRow = dataGrid_main.Columns.Count - 1; nRow > 6; nRow--)
+            for (int nCol = dataGrid_main.Columns.Count - 1; nCol > 6; nCol--)
             {
-                dataGrid_main.Columns.RemoveAt(nRow);
+                dataGrid_main.Columns.RemoveAt(nCol);
             }
             dataGrid_main.Columns.EndUpdate();
         }
@@ -1337,10 +1337,10 @@ namespace MIVAREL
                 // The quota check converts current server usage and the new batch's byte total
                 // with GetFileSizeTrans, then compares their sum with the "웹하드용량" setting. The
                 // whole batch is refused if the sum goes over; nothing is partly uploaded.
-                double fileSizetemp = m_dtTable_Save.AsEnumerable().Sum(row => row.Field<double>("filesize"));
+                double fileSizeUpload = m_dtTable_Save.AsEnumerable().Sum(row => row.Field<double>("filesize"));
                 double totalCurrentFileSize = GMod.GetFileSizeTrans(currentFileSize);
-                fileSizetemp = GMod.GetFileSizeTrans(fileSizetemp);
-                if ((totalCurrentFileSize + fileSizetemp) > fSizeCus)
+                fileSizeUpload = GMod.GetFileSizeTrans(fileSizeUpload);
+                if ((totalCurrentFileSize + fileSizeUpload) > fSizeCus)
                 {
                     MessageBox.Show(Properties.Resources.Str05940 + "\n" + "서버전체용량제한 : " + sTotalFileSize_warn, Properties.Resources.Str01055);
                     return;
@@ -1658,11 +1658,11 @@ namespace MIVAREL
         /// </summary>
         private void ViewFile()
         {
-            string sDown = string.Empty;
+            string sUrl = string.Empty;
 
-            sDown = "from_id=" + GVar.LoginUser.UserID + "&from_flg=web" + DateTime.Now.ToString("yyyyMMdd");
-            sDown = "http://webhard-portal.example/user/draft.php?" + sDown;
-            Process.Start(sDown);
+            sUrl = "from_id=" + GVar.LoginUser.UserID + "&from_flg=web" + DateTime.Now.ToString("yyyyMMdd");
+            sUrl = "http://webhard-portal.example/user/draft.php?" + sUrl;
+            Process.Start(sUrl);
 
 
         }
@@ -1720,11 +1720,11 @@ namespace MIVAREL
 
         private void btnQuotation_Click(object sender, RoutedEventArgs e)
         {
-            string sDown = string.Empty;
+            string sUrl = string.Empty;
 
-            sDown = "from_id=" + GVar.LoginUser.UserID + "&from_flg=web" + DateTime.Now.ToString("yyyyMMdd");
-            sDown = "http://webhard-portal.example/user/mass_estimate.php?" + sDown;
-            Process.Start(sDown);
+            sUrl = "from_id=" + GVar.LoginUser.UserID + "&from_flg=web" + DateTime.Now.ToString("yyyyMMdd");
+            sUrl = "http://webhard-portal.example/user/mass_estimate.php?" + sUrl;
+            Process.Start(sUrl);
         }
 
         private void btnNoticeView_Click(object sender, RoutedEventArgs e)
@@ -1747,7 +1747,7 @@ namespace MIVAREL
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                string code = string.Empty;
+                string sCustRequest = string.Empty;
                 List<FileItem> mylist = new List<FileItem>();
 
                 string[] droplist = (string[])e.Data.GetData(DataFormats.FileDrop);
@@ -1811,7 +1811,7 @@ namespace MIVAREL
 
                     m_dtTable_Save.Clear();
 
-                    if (!SetCustRequest_Upload(out code))
+                    if (!SetCustRequest_Upload(out sCustRequest))
                     {
                         return;
                     }
@@ -1820,7 +1820,7 @@ namespace MIVAREL
                     {
                         if (item.FolderYn == false)
                         {
-                            GetUploadFileTable(item, code, true);
+                            GetUploadFileTable(item, sCustRequest, true);
                         }
                     }
 
@@ -1830,10 +1830,10 @@ namespace MIVAREL
                         string sTotalFileSize_warn = GVar.ConfigDB.GetValue("웹하드용량_알림", "50GB");
                         double fSizeCus = double.Parse(sTotalFileSize);
                         double currentFileSize = GetFtpFileSize();
-                        double fileSizetemp = m_dtTable_Save.AsEnumerable().Sum(row => row.Field<double>("filesize"));
+                        double fileSizeUpload = m_dtTable_Save.AsEnumerable().Sum(row => row.Field<double>("filesize"));
                         double totalCurrentFileSize = GMod.GetFileSizeTrans(currentFileSize);
-                        fileSizetemp = GMod.GetFileSizeTrans(fileSizetemp);
-                        if ((totalCurrentFileSize + fileSizetemp) > fSizeCus)
+                        fileSizeUpload = GMod.GetFileSizeTrans(fileSizeUpload);
+                        if ((totalCurrentFileSize + fileSizeUpload) > fSizeCus)
                         {
                             MessageBox.Show(Properties.Resources.Str05940 + "\n" + "서버전체용량제한 : " + sTotalFileSize_warn, Properties.Resources.Str01055);
                             return;
@@ -1899,26 +1899,26 @@ namespace MIVAREL
         {
             try
             {
-                string code_up = string.Empty;
+                string sSql = string.Empty;
                 double nCnt = 0;
                 nCnt = double.Parse(GVar.Db.ExecuteScalar("SELECT COUNT(*) AS cnt FROM mivarel_webhard AS a WHERE a.ccode = '" + EscapeSql(GVar.LoginUser.CustomerCode) + "'", true));
 
                 if (double.Parse(GVar.Db.ExecuteScalar("SELECT COUNT(*) AS cnt FROM mivarel_webhard_upload AS a WHERE a.ccode = '" + EscapeSql(GVar.LoginUser.CustomerCode) + "'", true)) == 0)
                 {
-                    code_up = "INSERT INTO mivarel_webhard_upload (ccode, upload_cnt) VALUES (";
-                    code_up += " '" + EscapeSql(GVar.LoginUser.CustomerCode) + "',";
-                    code_up += nCnt.ToString();
-                    code_up += ")";
+                    sSql = "INSERT INTO mivarel_webhard_upload (ccode, upload_cnt) VALUES (";
+                    sSql += " '" + EscapeSql(GVar.LoginUser.CustomerCode) + "',";
+                    sSql += nCnt.ToString();
+                    sSql += ")";
                 }
                 else
                 {
-                    code_up = "UPDATE mivarel_webhard_upload AS a SET";
-                    code_up += " a.upload_cnt = " + nCnt.ToString();
-                    code_up += " WHERE";
-                    code_up += " a.ccode = '" + EscapeSql(GVar.LoginUser.CustomerCode) + "'";
+                    sSql = "UPDATE mivarel_webhard_upload AS a SET";
+                    sSql += " a.upload_cnt = " + nCnt.ToString();
+                    sSql += " WHERE";
+                    sSql += " a.ccode = '" + EscapeSql(GVar.LoginUser.CustomerCode) + "'";
                 }
 
-                GVar.Db.ExecuteNonQuery(code_up);
+                GVar.Db.ExecuteNonQuery(sSql);
             }
             catch (Exception)
             {
@@ -1939,16 +1939,16 @@ namespace MIVAREL
         /// Returns false only when the note dialog is cancelled. An empty note still lets the
         /// upload go ahead.
         /// </summary>
-        private bool SetCustRequest_Upload(out string sTemp)
+        private bool SetCustRequest_Upload(out string sCustRequest)
         {
-            sTemp = string.Empty;
+            sCustRequest = string.Empty;
             WebHardBigoWindow frm = new WebHardBigoWindow(SaveMode.ADDNEW);
             frm.Owner = this;
             if (frm.ShowDialog() != true)
             {
                 return false;
             }
-            sTemp = frm.m_sCustRequest;
+            sCustRequest = frm.m_sCustRequest;
             return true;
         }
 
