@@ -145,7 +145,7 @@ namespace MIVAREL
             InitNoticeView();
 
             SetWorkCol();
-            DisPlayImageDB();
+            DisplayImageDB();
 
             Process.Start("http://webhard-portal.example/user/adapter_popup.php");
 
@@ -156,7 +156,7 @@ namespace MIVAREL
         /// Usage above the quota is clamped so the bar shows full. The bar turns red at 90 percent
         /// of the quota; for example, 95 of 100 gives 0.95.
         /// </summary>
-        private void DisPlayImageDB()
+        private void DisplayImageDB()
         {
             double fileSizeDb = 0;
             double totalDb = double.Parse(GVar.ConfigDB.GetValue("웹하드용량", "52428800"));
@@ -255,7 +255,7 @@ namespace MIVAREL
             UploadFile();
         }
 
-        private void btnRefres_Click(object sender, RoutedEventArgs e)
+        private void btnRefresh_Click(object sender, RoutedEventArgs e)
         {
             if(txtCurrentFolderPath.Text != "")
                 LoadFilesAndFolders(txtCurrentFolderPath.Text);
@@ -478,7 +478,7 @@ namespace MIVAREL
         {
             // Adverts are downloaded only when the file connection is available. Otherwise only
             // images already cached can be shown.
-            if (ModFile.FtpConnetionYn()) // 웹하드 사용시만
+            if (ModFile.FtpConnectionYn()) // 웹하드 사용시만
             {
                 WaitDialog wait = new WaitDialog(this, "광고이미지 다운로드 중..");
 

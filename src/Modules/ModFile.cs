@@ -54,7 +54,7 @@ namespace MIVAREL.Modules
         /// <summary>
         /// FTP 서버가 로그인을 받아주면 true
         /// </summary>
-        public static bool FtpConnetionYn()
+        public static bool FtpConnectionYn()
         {
             try
             {

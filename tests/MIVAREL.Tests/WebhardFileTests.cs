@@ -112,15 +112,15 @@ namespace MIVAREL.Tests
         }
 
         [Fact]
-        public void FtpConnetionYn_TrueAgainstServer_FalseWithWrongPassword()
+        public void FtpConnectionYn_TrueAgainstServer_FalseWithWrongPassword()
         {
-            Assert.True(ModFile.FtpConnetionYn());
+            Assert.True(ModFile.FtpConnectionYn());
 
             string sPassword = Settings.Default.FtpPassword;
             Settings.Default["FtpPassword"] = "wrong";
             try
             {
-                Assert.False(ModFile.FtpConnetionYn());
+                Assert.False(ModFile.FtpConnectionYn());
             }
             finally
             {
