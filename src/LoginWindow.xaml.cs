@@ -206,9 +206,9 @@ namespace MIVAREL
             if (!m_RegLoginYn)
             {
                 Properties.Settings.Default.Login2Passwd = (chkSavePwd.IsChecked == true) ? Crypto.EncryptAES128(txtPassword.Password, GVar.CRYPT_KEY) : string.Empty;
-                Properties.Settings.Default.Login2PasswdSaved = (chkSavePwd.IsChecked == true) ? true : false;
+                Properties.Settings.Default.Login2PasswdSaved = chkSavePwd.IsChecked == true;
             }
-            Properties.Settings.Default.Login2Auto = (chkAutoLogin.IsChecked == true) ? true : false;
+            Properties.Settings.Default.Login2Auto = chkAutoLogin.IsChecked == true;
 
             Properties.Settings.Default.Save();
 

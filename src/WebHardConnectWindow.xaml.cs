@@ -121,7 +121,7 @@ namespace MIVAREL
             GridLengthConverter gridLengthConverter = new GridLengthConverter();
             // Restores the splitter height saved in Window_Closing. GridLengthConverter accepts
             // both "200" and star or Auto forms.
-            cdf_2.Height = (GridLength)gridLengthConverter.ConvertFromString(m_cfgForm.GetValue("cdf_2", "200").ToString());
+            cdf_2.Height = (GridLength)gridLengthConverter.ConvertFromString(m_cfgForm.GetValue("cdf_2", "200"));
         }
 
         private void InitSpread()
@@ -1000,9 +1000,8 @@ namespace MIVAREL
 
             // The progress maximum is the whole selection, because Increase is called for every
             // selected row, skipped ones included.
-            double nLeaveCount = double.Parse(dataGrid_main.SelectedItems.Count.ToString());
             ProgressDialog dialog = new ProgressDialog();
-            dialog.Show(this.Owner, "자료삭제중...", nLeaveCount);
+            dialog.Show(this.Owner, "자료삭제중...", dataGrid_main.SelectedItems.Count);
 
             foreach (DataRowView drv in dataGrid_main.SelectedItems)
             {
@@ -1031,7 +1030,7 @@ namespace MIVAREL
             {
                 string[] dArray = upcode.Substring(1).Split(',');
                 dialog = new ProgressDialog();
-                dialog.Show(this.Owner, "자료삭제 그리드에 적용중...", double.Parse(dArray.Length.ToString()));
+                dialog.Show(this.Owner, "자료삭제 그리드에 적용중...", dArray.Length);
                 for (int i = 0; i < dArray.Length; i++)
                 {
                     dialog.Increase();
@@ -1238,17 +1237,14 @@ namespace MIVAREL
 
                 foreach (var file in directoryInfo.GetFiles())
                 {
-                    Image img = new Image();
-                    img.Source = IconHelper.GetFolderIcon(file.FullName);
-
                     files.Add(new FileItem
                     {
-                        Imagesource = img.Source,
+                        Imagesource = IconHelper.GetFolderIcon(file.FullName),
                         Name = file.Name,
                         Type = file.Extension.Replace(".", ""),
                         Size = GMod.FormatSize(file.Length),
                         UpdateDate = file.LastWriteTime.ToString() ,
-                        Size_Real = double.Parse(file.Length.ToString()),
+                        Size_Real = file.Length,
                         FolderYn = false,
                         FullPath = file.FullName
                     });
@@ -1347,7 +1343,7 @@ namespace MIVAREL
                 }
 
                 ProgressDialog dialog = new ProgressDialog();
-                dialog.Show(this.Owner, "자료 등록중...", double.Parse(m_dtTable_Save.Rows.Count.ToString()));
+                dialog.Show(this.Owner, "자료 등록중...", m_dtTable_Save.Rows.Count);
 
                 foreach (DataRow nRow in m_dtTable_Save.Rows)
                 {
@@ -1372,7 +1368,7 @@ namespace MIVAREL
                     {
                         if (code_up == "")
                         {
-                            code_up = string.Format("{0}", nRow_2["code"].ToString());
+                            code_up = nRow_2["code"].ToString();
                         }
                         else
                         {
@@ -1698,12 +1694,12 @@ namespace MIVAREL
         /// </summary>
         private double GetFtpFileSize()
         {
-            double fileSize = 0f;
+            double fileSize = 0;
             string resultdata = string.Empty;
             try
             {
                 resultdata = NetUtil.GetWebPostResult(m_sFtpCheck + "?id=file", string.Empty, System.Text.Encoding.UTF8, System.Text.Encoding.UTF8);
-                if (resultdata.ToString() != "")
+                if (resultdata != "")
                 {
                     fileSize = GMod.ConvertToDouble(resultdata);
                 }
@@ -1764,7 +1760,7 @@ namespace MIVAREL
                             Type = info.Extension.Replace(".", ""),
                             Size = GMod.FormatSize(info.Length),
                             UpdateDate = info.LastWriteTime.ToString(),
-                            Size_Real = double.Parse(info.Length.ToString()),
+                            Size_Real = info.Length,
                             path = info.DirectoryName,
                             FolderYn = false,
                             FullPath = info.FullName
@@ -1840,7 +1836,7 @@ namespace MIVAREL
                         }
 
                         ProgressDialog dialog = new ProgressDialog();
-                        dialog.Show(this.Owner, "자료 등록중...", double.Parse(m_dtTable_Save.Rows.Count.ToString()));
+                        dialog.Show(this.Owner, "자료 등록중...", m_dtTable_Save.Rows.Count);
 
                         foreach (DataRow nRow in m_dtTable_Save.Rows)
                         {
@@ -1863,7 +1859,7 @@ namespace MIVAREL
                             {
                                 if (code_up == "")
                                 {
-                                    code_up = string.Format("{0}", nRow_2["code"].ToString());
+                                    code_up = nRow_2["code"].ToString();
                                 }
                                 else
                                 {
